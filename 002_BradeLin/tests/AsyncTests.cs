@@ -26,6 +26,18 @@ namespace BradeLin.Tests
         }
 
         [Fact]
+        public void PoolGoesOnToTheNextItemWhenACallbackThrows()
+        {
+            ManualResetEvent done = new ManualResetEvent(false);
+            using (CustomThreadPool pool = new CustomThreadPool(1))
+            {
+                pool.QueueUserWorkItem(s => { throw new InvalidOperationException("walk failed"); }, null);
+                pool.QueueUserWorkItem(s => done.Set(), null);
+                Assert.True(done.WaitOne(5000));
+            }
+        }
+
+        [Fact]
         public void PoolRejectsBadArgumentsAndUseAfterDispose()
         {
             Assert.Throws<ArgumentOutOfRangeException>(() => new CustomThreadPool(0));

@@ -89,10 +89,23 @@ namespace BradeLin.Async
                     lock (_queue)
                         item = (WaitQueueItem)_queue.Dequeue();
 
-                    ExecutionContext.Run(
-                        item.Context,
-                        item.Callback.Invoke,
-                        item.State);
+                    // A failed callback is logged and the worker goes on with the next item; only
+                    // the interrupt from Dispose ends the loop.
+                    try
+                    {
+                        ExecutionContext.Run(
+                            item.Context,
+                            item.Callback.Invoke,
+                            item.State);
+                    }
+                    catch (ThreadInterruptedException)
+                    {
+                        throw;
+                    }
+                    catch (Exception ex)
+                    {
+                        _log.Error("CustomThreadPool callback failed.", ex);
+                    }
                 }
             } catch (ThreadInterruptedException tie)
             {
