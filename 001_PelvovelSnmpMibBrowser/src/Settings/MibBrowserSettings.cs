@@ -82,6 +82,21 @@ namespace Pelvovel.Snmp.MibBrowser.Settings
             LoadSettings();
         }
 
+        /// <summary>
+        /// Copies every setting into target, so the settings window can keep a backup and restore
+        /// it on Cancel.
+        /// </summary>
+        public void CopyTo(MibBrowserSettings target)
+        {
+            target.ReadCommunity = this.ReadCommunity;
+            target.WriteCommunity = this.WriteCommunity;
+            target.SnmpVersion = this.SnmpVersion;
+            target.Timeout = this.Timeout;
+            target.DefaultMib = this.DefaultMib;
+            target.MibRepository = this.MibRepository;
+            target.MibSearchFilter = this.MibSearchFilter;
+        }
+
         private void LoadSettings()
         {
             try

@@ -51,9 +51,10 @@ namespace Pelvovel.Snmp.MibBrowser.Settings
         {
             _userCursor = this.Cursor;
             _settings = (MibBrowserSettings)this.DataContext;
-            // This copies the reference, not the values, so the backup is the same object being
-            // edited. Edits made through bindings or handlers are not undone by Cancel.
-            _settingsBackUp = _settings;
+            // The backup holds a copy of the values, so Cancel can undo edits made through
+            // bindings or handlers.
+            _settingsBackUp = new MibBrowserSettings();
+            _settings.CopyTo(_settingsBackUp);
 
             _buttonApply.Click += new RoutedEventHandler(_buttonApply_Click);
             _buttonOk.Click += new RoutedEventHandler(_buttonOk_Click);
@@ -120,6 +121,8 @@ namespace Pelvovel.Snmp.MibBrowser.Settings
             // Apply rebuilds the main window's connection from the shared settings object.
             // MainWindowRef must be set before Apply or OK is used.
             this.MainWindowRef.CreateServiceAccessPoint();
+            // What is applied is kept by a later Cancel.
+            _settings.CopyTo(_settingsBackUp);
 
             this.PendingChanges = false;
             this.Cursor = _userCursor;
@@ -127,9 +130,8 @@ namespace Pelvovel.Snmp.MibBrowser.Settings
 
         private void _buttonCancel_Click(object sender, RoutedEventArgs e)
         {
-            // Only the local field is reassigned, so the edited shared object stays in place for
-            // the main window.
-            _settings = _settingsBackUp;
+            // The backed-up values are copied into the shared object that the main window uses.
+            _settingsBackUp.CopyTo(_settings);
             this.Close();
         }
 
