@@ -73,7 +73,7 @@ namespace BradeLin.Validation
             {
                 if (value <= 0)
                 {
-                    throw new System.ArgumentOutOfRangeException(
+                    throw new System.ArgumentOutOfRangeException(paramName,
                         string.Format("Param: {0} value: {1} is not greater than zero", paramName, value));
 
                 }
@@ -83,7 +83,7 @@ namespace BradeLin.Validation
             {
                 if (value < 0)
                 {
-                    throw new System.ArgumentOutOfRangeException(
+                    throw new System.ArgumentOutOfRangeException(paramName,
                         string.Format("Param: {0} value: {1} is negative", paramName, value));
 
                 }
