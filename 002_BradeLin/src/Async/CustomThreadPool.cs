@@ -87,7 +87,7 @@ namespace BradeLin.Async
 
                     WaitQueueItem item;
                     lock (_queue)
-                        item = (WaitQueueItem)_queue.Dequeue();
+                        item = _queue.Dequeue();
 
                     // A failed callback is logged and the worker goes on with the next item; only
                     // the interrupt from Dispose ends the loop.
