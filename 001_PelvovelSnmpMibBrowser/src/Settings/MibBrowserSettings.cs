@@ -118,7 +118,7 @@ namespace Pelvovel.Snmp.MibBrowser.Settings
                 // kept.
                 if(timeout != null && timeout != string.Empty  && timeout != "0" && int.TryParse(timeout, out timeoutVal))
                 {
-                    this.Timeout = int.Parse(timeout);
+                    this.Timeout = timeoutVal;
                 }
                 else
                 {
