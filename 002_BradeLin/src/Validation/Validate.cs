@@ -27,12 +27,12 @@ namespace BradeLin.Validation
             /// Type.IsSubclassOf is false when both types are the same and for interfaces, so
             /// passing the base type itself throws.
             /// </summary>
-            public static void IsSubclassOf(Type value, Type subClass, string paramName)
+            public static void IsSubclassOf(Type value, Type baseClass, string paramName)
             {
-                if (!value.IsSubclassOf(subClass))
+                if (!value.IsSubclassOf(baseClass))
                 {
                     throw new ArgumentException(
-                        string.Format("Argument '{0}' expects subClass of {1} but was {2}", paramName, subClass.Name, value.Name));
+                        string.Format("Argument '{0}' expects subClass of {1} but was {2}", paramName, baseClass.Name, value.Name));
                 }
             }
         }
