@@ -11,7 +11,7 @@ using Microsoft.Data.Sqlite;
 namespace BradeLin.Example
 {
     /// <summary>
-    /// Calls each job of the library once and prints what comes back. The mail step needs an SMTP
+    /// Calls each part of the library once and prints what comes back. The mail step needs an SMTP
     /// listener on this machine's port 25 (see README.md).
     /// </summary>
     public class Program
